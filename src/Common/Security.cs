@@ -173,7 +173,7 @@ namespace Obdabex.WinApp.Common
             foreach (ManagementObject Mobject in MyCpu.Get())
             {
                 strProcessorID += "制造商:" + Mobject["Manufacturer"].ToString();
-                strProcessorID += "型号:" + Mobject["Product"].ToString();
+                strProcessorID += "型号:" + Mobject["Name"].ToString();
                 strProcessorID += "序列号:" + Mobject["SerialNumber"].ToString() + "\n";
 
             }

@@ -60,6 +60,7 @@ namespace Obdabex.WinApp.Controls{
    //当数据变化以后触发事件
    TextBox.TextChanged += new EventHandler(this.StartEditing);
    TextBox.KeyDown  +=new KeyEventHandler(this.TextBox_KeyDown);
+   TextBox.KeyDown  +=new KeyEventHandler(this.SetNullValue);
   }
  
   //设置相关联的数据表
