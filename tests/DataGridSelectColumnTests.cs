@@ -7,6 +7,13 @@ using Xunit;
 
 public class DataGridSelectColumnTests
 {
+    //单元格中按键
+    static void KeyDown(TextBox box, Keys keys)
+    {
+        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(box, new object[] { new KeyEventArgs(keys) });
+    }
+
     [Fact]
     public void Column_ShowsDescription_StoresPickedOrTypedCode_DeleteClears()
     {
@@ -51,10 +58,11 @@ public class DataGridSelectColumnTests
             Assert.Equal("选择种类", title);
             Assert.Equal(2, goods.Rows[0]["kind"]);
 
-            //取消则不变
-            grid.CurrentCell = new DataGridCell(0, 0);
-            Dialogs.Steps(f => ((Button)f.CancelButton).PerformClick());
-            column.SelectButton.PerformClick();
+            //Alt+F1 同样打开选择表单，取消则不变
+            bool cancelled = false;
+            Dialogs.Steps(f => { cancelled = true; ((Button)f.CancelButton).PerformClick(); });
+            KeyDown(column.TextBox, Keys.F1 | Keys.Alt);
+            Assert.True(cancelled);
             Assert.Equal(2, goods.Rows[0]["kind"]);
 
             //输入描述值保存代码值
@@ -65,8 +73,7 @@ public class DataGridSelectColumnTests
 
             //Delete 键清空
             grid.CurrentCell = new DataGridCell(0, 0);
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(column.TextBox, new object[] { new KeyEventArgs(Keys.Delete) });
+            KeyDown(column.TextBox, Keys.Delete);
             Assert.Equal(DBNull.Value, goods.Rows[0]["kind"]);
         }
     }

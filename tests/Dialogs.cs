@@ -10,11 +10,15 @@ using System.Windows.Forms;
 /// </summary>
 static class Dialogs
 {
+    //上一个测试未用完的步骤不能带到下一个测试
+    static Timer pending;
+
     public static void Steps(params Action<Form>[] steps)
     {
         int next = 0;
         Form last = null;
-        Timer timer = new Timer();
+        if (pending != null) pending.Dispose();
+        Timer timer = pending = new Timer();
         timer.Interval = 50;
         timer.Tick += delegate
         {
