@@ -66,7 +66,7 @@ namespace Obdabex.WinApp.Common
         public static string GetAppReg(string name, string strDefault)
         {
             RegEventArgs e = new RegEventArgs(name, strDefault);
-            string value = null;
+            string value = strDefault;
             if (LoadAppRegEvent != null)
             {
                 value = LoadAppRegEvent(e);

@@ -116,7 +116,7 @@ namespace Obdabex.WinApp.Controls{
    {
     CellTextChanged(TextBox.Text, new EventArgs());
    }
-   catch(NullReferenceException)
+   catch(NullReferenceException) when (CellTextChanged == null)
    {
     //未订阅Text_Changed事件时忽略
    }
@@ -254,6 +254,7 @@ namespace Obdabex.WinApp.Controls{
    }
    this.TextBox.Hide();
    this.SelectButton.Hide();
+   this.DataGridTableStyle.DataGrid.Scroll -= new EventHandler(this.HandleScroll);
    this.Invalidate();
    return true;
   }
@@ -278,6 +279,7 @@ namespace Obdabex.WinApp.Controls{
     this.Invalidate();
    }
    tmp.Close();
+   tmp.Dispose();
    this.SelectButton.Hide();
    this.TextBox.Focus();
    this.DataGridTableStyle.DataGrid.Scroll -= new EventHandler(this.HandleScroll);
