@@ -26,39 +26,38 @@ namespace Obdabex.WinApp.Common
             {
                 throw new Exception("密码长度不合适，应该是3-20个字符。");
             }
-            ASCIIEncoding aSCIIEncoding1 = new ASCIIEncoding();
-            byte[] sline = aSCIIEncoding1.GetBytes(password);
+            byte[] bytes = new ASCIIEncoding().GetBytes(password);
             int ascc = 0;
             //   对字符的阿斯科代码求和
-            foreach (byte by in sline)
+            foreach (byte by in bytes)
             {
                 ascc += by;
             }
-            string A2 = ascc.ToString().Substring(1, 1);
+            string secondDigit = ascc.ToString().Substring(1, 1);
             //   取和的第二位，为0时取3
 
-            if (A2 == "0")
+            if (secondDigit == "0")
             {
                 ascc = 3;
             }
             else
             {
-                ascc = System.Int32.Parse(A2);
+                ascc = System.Int32.Parse(secondDigit);
             }
             //   取（40-字符长度）位的定义文本
 
             password = password + Appended.Substring(passwordLeng, 40 - passwordLeng);
             //   按位传入字符数组
-            String[] cc1 = new string[40];
+            String[] chars = new string[40];
             int z1;
             for (z1 = 0; z1 < 40; z1++)
             {
 
-                cc1[z1] = password.Substring(z1, 1);
+                chars[z1] = password.Substring(z1, 1);
             }
             //   对传入字符数组按求和所取的数值进行循环遍历
 
-            string G2 = string.Empty;
+            string tmp = string.Empty;
             //   用于临时交换数据
             int q1, w1;
             for (q1 = 0; q1 < ascc || q1 < passwordLeng; q1++)
@@ -66,10 +65,10 @@ namespace Obdabex.WinApp.Common
                 for (w1 = 0; w1 < 15; w1++)
                 {
 
-                    G2 = cc1[w1];
-                    cc1[w1] = cc1[q1 + w1];
+                    tmp = chars[w1];
+                    chars[w1] = chars[q1 + w1];
 
-                    cc1[q1 + w1] = G2;
+                    chars[q1 + w1] = tmp;
 
                 }
             }
@@ -79,7 +78,7 @@ namespace Obdabex.WinApp.Common
             for (q = 0; q < 40; q++)
             {
 
-                password = password + cc1[q];
+                password = password + chars[q];
             }
             //   求和所取的数值、调整后密文的前20位、密码长度、调整后密文的后20位形成真正的密文
             return ascc.ToString() + password.Substring(0, 20) + passwordLeng.ToString() + password.Substring(20, 20);
@@ -112,16 +111,16 @@ namespace Obdabex.WinApp.Common
                     }
 
                     //   按位传入字符数组
-                    string[] cc1 = new string[40];
+                    string[] chars = new string[40];
                     int z1;
                     for (z1 = 0; z1 < 40; z1++)
                     {
 
-                        cc1[z1] = password.Substring(z1, 1);
+                        chars[z1] = password.Substring(z1, 1);
                     }
                     //   对传入字符数组按求和所取的数值进行反向循环遍历
                     int lengthx = Math.Max(ascc, passwordLeng);
-                    string G2 = string.Empty;
+                    string tmp = string.Empty;
                     //   用于临时交换数据
                     int q1, w1;
                     for (q1 = lengthx - 1; q1 >= 0; q1 += -1)
@@ -129,10 +128,10 @@ namespace Obdabex.WinApp.Common
                         for (w1 = 14; w1 >= 0; w1 += -1)
                         {
 
-                            G2 = cc1[w1];
-                            cc1[w1] = cc1[q1 + w1];
+                            tmp = chars[w1];
+                            chars[w1] = chars[q1 + w1];
 
-                            cc1[q1 + w1] = G2;
+                            chars[q1 + w1] = tmp;
 
                         }
                     }
@@ -142,7 +141,7 @@ namespace Obdabex.WinApp.Common
                     for (q = 0; q < 40; q++)
                     {
 
-                        password = password + cc1[q];
+                        password = password + chars[q];
                     }
                     //  截取文本长度
                     password = password.Substring(0, passwordLeng);
