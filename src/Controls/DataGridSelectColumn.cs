@@ -187,8 +187,8 @@ namespace Obdabex.WinApp.Controls{
   {
    try
    {
-    object valueString=value.ToString().Trim();
-    object valueCode = value.ToString().Trim();//检索信息
+    object valueCode=value.ToString().Trim();
+    object valueText = value.ToString().Trim();//检索信息
     //搜索相应数据表
     System.Data.DataView dv=table.DefaultView;
     int Length = dv.Count;
@@ -196,20 +196,20 @@ namespace Obdabex.WinApp.Controls{
     int i = 0;
     for (; i < Length; ++i)
     {
-     if (valueString.Equals(dv[i][1].ToString().Trim()) || valueString.Equals(dv[i][0].ToString().Trim())) break;
+     if (valueCode.Equals(dv[i][1].ToString().Trim()) || valueCode.Equals(dv[i][0].ToString().Trim())) break;
     }
     if (i < Length)
     {
 
-     valueString = dv[i][0];
-     valueCode = dv[i][1];
+     valueCode = dv[i][0];
+     valueText = dv[i][1];
     }
     else//不存在则为空
     {
-     valueCode = valueString = DBNull.Value;
+     valueText = valueCode = DBNull.Value;
     } 
-    base.TextBox.Text = valueCode.ToString();
-    base.SetColumnValueAtRow(source, rowNum, valueString);
+    base.TextBox.Text = valueText.ToString();
+    base.SetColumnValueAtRow(source, rowNum, valueCode);
    }
    catch(ArgumentException)
    {
