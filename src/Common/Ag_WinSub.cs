@@ -112,7 +112,7 @@ namespace Obdabex.WinApp.Common
         public static void TextBox_Changed_Numeric(object sender, EventArgs e)
         {
             TextBox o = (TextBox)sender;
-            bool strError = false;
+            bool isError = false;
             try
             {
                 System.Single.Parse(o.Text);
@@ -120,10 +120,10 @@ namespace Obdabex.WinApp.Common
             }
             catch
             {
-                strError = true;
+                isError = true;
 
             }
-            if (strError)
+            if (isError)
             {
                 Ag_WinSub.ShowError("输入错误！请输入数字！");
                 o.Focus();
@@ -185,8 +185,7 @@ namespace Obdabex.WinApp.Common
         //选中ComboBox/TextBox文本
         public static void TextBox_Enter(object sender, EventArgs e)
         {
-            Type t = sender.GetType();
-            switch (t.ToString())
+            switch (sender.GetType().ToString())
             {
                 case "System.Windows.Forms.TextBox":
                     TextBox txt = (TextBox)sender;
