@@ -52,7 +52,7 @@ namespace Obdabex.WinApp.Common
         }
         public static double Round(float oldValue, int precisions )
         {            
-            return System.Math.Round(System.Math.Round((double)oldValue, 5) + 1e-8, precisions);
+            return System.Math.Round(System.Math.Round(oldValue, 5) + 1e-8, precisions);
         }
 
         public static double Round(double oldValue, int precisions)
